@@ -703,7 +703,7 @@ public class EditorController : MonoBehaviour
 			editorData.EditorVersion = GameManager.editorVersion;
 			editorData.DisplayName = holeName;
 			editorData.Description = string.Format("Created by Mini Golf Club Editor v{0}", GameManager.editorVersion);
-			// Par is stored as holePar plus 1, and SpawnHole reads it back unchanged.
+			// Par is stored as holePar plus 1, and SpawnHole subtracts the 1 again.
 			editorData.Par = holePar + 1;
 			editorData.Elements = new List<EditorElementData>();
 			editorData.Connections = new List<EditorConnectionData>();
@@ -800,7 +800,7 @@ public class EditorController : MonoBehaviour
 				}
 			}
 			// Par and name are only set if every earlier step succeeded.
-			holePar = editorData.Par;
+			holePar = editorData.Par - 1;
 			holeName = editorData.DisplayName;
 		} catch (Exception) {
 		}

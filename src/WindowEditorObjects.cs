@@ -126,7 +126,7 @@ public class WindowEditorObjects : NavigationElement
 	private void OnCategoryStartSelected()
 	{
 		editorController.SelectEditorObjectCategory(EditorObjectCategory.Start);
-		// Start alone keeps the current page, so a later page can show empty slots.
+		currentPage = 0;
 		UpdateUI();
 	}
 

@@ -45,7 +45,7 @@ public class WindowPausedUGUI : NavigationElement {
     // Shares the "cappedIdClick" id with the other buttons so their click sounds are capped
     // together.
     SoundManager.PlayCappedSFX(SoundManager.Load("Swipe"), "cappedIdClick", float.MaxValue, float.MaxValue, Vector3.zero);
-    navigationManager.Navigate(WindowPlaying.Tag);
+    navigationManager.Navigate(WindowPlayingUGUI.Tag);
   }
   
   public void OnRestartClick() {

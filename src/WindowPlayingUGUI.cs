@@ -195,7 +195,7 @@ public class WindowPlayingUGUI : NavigationElement {
 
     public void OnPauseClick() {
         SoundManager.PlayCappedSFX(SoundManager.Load("Swipe"), "cappedIdClick", float.MaxValue, float.MaxValue, Vector3.zero);
-        navigationManager.Navigate(WindowPaused.Tag);
+        navigationManager.Navigate(WindowPausedUGUI.Tag);
     }
     
 	public void OnViewModeClick() {

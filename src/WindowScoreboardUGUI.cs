@@ -307,6 +307,6 @@ public class WindowScoreboardUGUI : NavigationElement {
 
 	private IEnumerator ShowDelayedRating(float delay) {
 		yield return new WaitForSeconds(delay);
-		navigationManager.ShowDialog(WindowRateAndReview.Tag);
+		navigationManager.ShowDialog(WindowRateAndReviewUGUI.Tag);
 	}
 }

@@ -9,6 +9,6 @@ public class WindowWelcomeBonus : NavigationElement
     /// </summary>
     public override void OnNavigatedTo(params object[] args)
     {
-        AndroidGoogleAnalytics.instance.SendView("WelcomeBonus");
+        AndroidGoogleAnalytics.Instance.SendView("WelcomeBonus");
     }
 }

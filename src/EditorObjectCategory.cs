@@ -1,0 +1,9 @@
+public enum EditorObjectCategory
+{
+	Start,
+	Ground,
+	Turn,
+	Slope,
+	Hole,
+	Object
+}

@@ -1,0 +1,9 @@
+public enum EditorTool
+{
+	Camera,
+	Move,
+	Elevate,
+	Rotate,
+	Resize,
+	Connect
+}

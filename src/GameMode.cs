@@ -1,0 +1,9 @@
+public enum GameMode
+{
+	Tournament,
+	Practice,
+	Versus,
+	Replay,
+	Editor,
+	Premium
+}
