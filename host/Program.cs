@@ -37,6 +37,8 @@ public static class Program
 		Sim.RegisterScene("Level", BuildLevel);
 		Sim.prefabProvider = Prefab;
 		Sim.LoadScene("Menu");
+		// The scene's first frame (its Start messages, which load the stored settings) comes before any input.
+		Sim.Step();
 	}
 
 	// ---- Commands ----
@@ -86,6 +88,11 @@ public static class Program
 		case "click":
 			GameObject go = a.Length > 2 ? Obj(rest.Substring(arg.Length).Trim()) : Nav().GetCurrentWindow() ?? throw new InvalidOperationException("no window open");
 			if (!go.activeInHierarchy) return "error: " + go.name + " is inactive";
+			// The handler's button ("button" + its name without On and Click/Clicked) can't be pressed while disabled or hidden.
+			string bname = "button" + Regex.Replace(arg, "^On|Click(ed)?$", "");
+			Transform bt = go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name.Equals(bname, StringComparison.OrdinalIgnoreCase));
+			if (bt != null && !bt.gameObject.activeInHierarchy) return "error: " + bt.name + " is hidden";
+			if (bt != null && (bt.GetComponent<UIButton>()?.isEnabled == false || bt.GetComponent<Button>()?.interactable == false)) return "error: " + bt.name + " is disabled";
 			// A widget with a click listener is clicked; a handler on the object's own behaviours gets the message.
 			UIEventListener listener = go.GetComponent<UIEventListener>();
 			bool handled = go.GetComponents<MonoBehaviour>().Any(c => !(c is UIEventListener) && c.GetType().GetMethods(Any | BindingFlags.Instance).Any(x => x.Name == arg));
@@ -111,6 +118,8 @@ public static class Program
 			return "";
 		case "tap":
 			GameObject target = Obj(rest);
+			// Hidden objects can't be touched, as EasyTouch picks only what is shown.
+			if (!target.activeInHierarchy) return "error: " + target.name + " is inactive";
 			Collider collider = target.GetComponentsInChildren<Collider>(true).FirstOrDefault();
 			Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
 			return Touch("On_SimpleTap", new Gesture { pickObject = collider != null ? collider.gameObject : target, position = new Vector2(p.x, p.y) });
@@ -225,7 +234,8 @@ public static class Program
 	{
 		Transform t = go.transform;
 		return string.Format("{0}: {1}\nposition: {2}\nrotation: {3}\nscale: {4}", go.name,
-			go.activeInHierarchy ? "active" : go.activeSelf ? "active (parent inactive)" : "inactive", V(t.position), V(new Vector3(A(t.eulerAngles.x), A(t.eulerAngles.y), A(t.eulerAngles.z))), V(t.localScale));
+			go.activeInHierarchy ? "active" : go.activeSelf ? "active (parent inactive)" : "inactive", V(t.position), V(new Vector3(A(t.eulerAngles.x), A(t.eulerAngles.y), A(t.eulerAngles.z))), V(t.localScale))
+			+ (t is RectTransform r ? "\nanchor: " + V(r.anchorMin) + "\nanchored: " + V(r.anchoredPosition) : "");
 	}
 
 	static string ShowWindow()
@@ -268,8 +278,9 @@ public static class Program
 
 	static readonly Type[] MenuWindows = { typeof(WindowFileBrowser), typeof(WindowPremiumHoles), typeof(WindowSettingsAudio), typeof(WindowSettingsControls),
 		typeof(WindowSettingsGame), typeof(WindowSettingsKeyBindings), typeof(WindowRateAndReviewUGUI), typeof(WindowRewardUGUI), typeof(WindowWelcomeBonus), typeof(WindowAbout) };
-	static readonly Type[] EditorWindows = { typeof(WindowEditor), typeof(WindowEditorObjects), typeof(WindowEditorConfig), typeof(WindowEditorMenu) };
-	static readonly Type[] LevelWindows = { typeof(WindowPlayingUGUI), typeof(WindowPausedUGUI), typeof(WindowScoreboardUGUI), typeof(WindowRateAndReviewUGUI) };
+	// The shared window's About opens WindowAbout, so each scene that shows it has one.
+	static readonly Type[] EditorWindows = { typeof(WindowEditor), typeof(WindowEditorObjects), typeof(WindowEditorConfig), typeof(WindowEditorMenu), typeof(WindowAbout) };
+	static readonly Type[] LevelWindows = { typeof(WindowPlayingUGUI), typeof(WindowPausedUGUI), typeof(WindowScoreboardUGUI), typeof(WindowRateAndReviewUGUI), typeof(WindowAbout) };
 
 	static void BuildMenu()
 	{

@@ -97,6 +97,10 @@ public class LevelController : MonoBehaviour
 		}
 
 		BallController ball = GetCurrentBall();
+		if (ball.isMoving || GameManager.viewMode == ViewMode.BirdsEye && !charging) {
+			// WindowPlayingUGUI disables the shoot button then, so a press on it is ignored.
+			buttonShoot.Reset();
+		}
 		if (GameManager.gameMode == GameMode.Replay) {
 			PlayBack(ball);
 		} else if (!ball.isMoving) {

@@ -38,7 +38,7 @@ public class WindowPremiumHoles : NavigationElement {
 
 		sliderHole.numberOfSteps = GameManager.premiumHoles.Length;
 
-		UpdateHole(false);
+		UpdateHole(true);
 	}
 
 	public override void OnNavigatedFrom () {

@@ -16,6 +16,14 @@ public abstract class HostTest : IDisposable
 	{
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "minigolf-tests", Guid.NewGuid().ToString("N"));
 		Sim.Reset();
+		// The game's state is static, as in Unity: each test begins as a fresh start would.
+		StorageManager.Load();
+		GameManager.gameMode = GameMode.Tournament;
+		GameManager.viewMode = ViewMode.FirstPerson;
+		GameManager.numberOfPlayers = 1;
+		GameManager.controlSensitivity = 0.5f;
+		GA.API.Design.events.Clear();
+		SoundManager.playedClips.Clear();
 		Program.Setup();
 	}
 
