@@ -46,7 +46,7 @@ namespace ANMiniJSON
 			}
 		}
 
-		/// <summary>Writes dictionaries, lists, strings, bools, numbers (invariant culture, round-trip) and null.</summary>
+		/// <summary>Writes dictionaries, lists, strings, ints and floats (invariant culture, round-trip) and null.</summary>
 		public static string Serialize(object obj)
 		{
 			StringBuilder sb = new StringBuilder();
@@ -58,7 +58,6 @@ namespace ANMiniJSON
 		{
 			if (value == null) sb.Append("null");
 			else if (value is string) sb.Append(JsonSerializer.Serialize((string)value));
-			else if (value is bool) sb.Append((bool)value ? "true" : "false");
 			else if (value is IDictionary)
 			{
 				sb.Append('{');
@@ -86,9 +85,7 @@ namespace ANMiniJSON
 				sb.Append(']');
 			}
 			else if (value is float) sb.Append(((float)value).ToString("R", CultureInfo.InvariantCulture));
-			else if (value is double) sb.Append(((double)value).ToString("R", CultureInfo.InvariantCulture));
-			else if (value is int || value is long || value is short || value is byte || value is uint || value is ulong || value is decimal)
-				sb.Append(((System.IFormattable)value).ToString(null, CultureInfo.InvariantCulture));
+			else if (value is int) sb.Append(((int)value).ToString(CultureInfo.InvariantCulture));
 			else Write(sb, value.ToString());
 		}
 	}

@@ -5,7 +5,7 @@ using UnityEngine;
 public static class UploadService
 {
 	/// <summary>Writes each binary field's bytes to &lt;persistentDataPath&gt;/Uploads/&lt;fileName&gt;.</summary>
-	public static void Receive(string url, WWWForm form)
+	public static void Receive(WWWForm form)
 	{
 		string folder = Path.Combine(Application.persistentDataPath, "Uploads");
 		Directory.CreateDirectory(folder);

@@ -11,25 +11,19 @@ public class MeshCombineUtility
 		public Matrix4x4 transform;
 	}
 
-	/// <summary>One mesh of every instance's chosen submesh, its vertices and normals moved by the instance's matrix.</summary>
+	/// <summary>One mesh of every instance's chosen submesh, its vertices moved by the instance's matrix.</summary>
 	public static Mesh Combine(MeshInstance[] combines, bool generateStrips)
 	{
 		List<Vector3> vertices = new List<Vector3>();
-		List<Vector3> normals = new List<Vector3>();
-		List<Vector2> uv = new List<Vector2>();
 		List<int> triangles = new List<int>();
 		foreach (MeshInstance combine in combines)
 		{
 			int offset = vertices.Count;
 			foreach (Vector3 v in combine.mesh.vertices) vertices.Add(combine.transform.MultiplyPoint(v));
-			foreach (Vector3 n in combine.mesh.normals) normals.Add(combine.transform.MultiplyVector(n).normalized);
-			uv.AddRange(combine.mesh.uv);
 			foreach (int i in combine.mesh.GetTriangles(combine.subMeshIndex)) triangles.Add(i + offset);
 		}
 		Mesh mesh = new Mesh();
 		mesh.vertices = vertices.ToArray();
-		if (normals.Count == vertices.Count) mesh.normals = normals.ToArray();
-		if (uv.Count == vertices.Count) mesh.uv = uv.ToArray();
 		mesh.triangles = triangles.ToArray();
 		return mesh;
 	}

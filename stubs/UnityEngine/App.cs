@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		internal static float fixedTime;
 		public static float timeScale { get; set; } = 1f;
-		public static float unscaledDeltaTime => Sim.FrameTime;
 		public static float realtimeSinceStartup { get; internal set; }
 		public static int frameCount { get; internal set; }
 	}
@@ -31,31 +30,26 @@ namespace UnityEngine
 	// Read by the game; driven by Sim.PressKey, HoldKey, SetButton and SetAxis.
 	public static class Input
 	{
-		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), releaseNext = new HashSet<KeyCode>();
-		internal static readonly HashSet<string> buttons = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
+		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), releaseNext = new HashSet<KeyCode>();
+		internal static readonly HashSet<string> buttons = new HashSet<string>(), buttonsDown = new HashSet<string>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetButton(string name) => buttons.Contains(name);
 		public static bool GetButtonDown(string name) => buttonsDown.Contains(name);
-		public static bool GetButtonUp(string name) => buttonsUp.Contains(name);
 		public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
-		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-		public static Vector3 mousePosition { get; set; }
 		public static bool touchSupported { get; set; }
 		public static bool mousePresent { get; set; } = true;
 		public static bool simulateMouseWithTouches { get; set; } = true;
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static int touchCount { get; set; }
 
-		internal static void Clear() { held.Clear(); down.Clear(); up.Clear(); releaseNext.Clear(); buttons.Clear(); buttonsDown.Clear(); buttonsUp.Clear(); axes.Clear(); }
+		internal static void Clear() { held.Clear(); down.Clear(); releaseNext.Clear(); buttons.Clear(); buttonsDown.Clear(); axes.Clear(); }
 		internal static void EndFrame()
 		{
-			down.Clear(); up.Clear(); buttonsDown.Clear(); buttonsUp.Clear();
-			foreach (KeyCode k in releaseNext) { held.Remove(k); up.Add(k); }
+			down.Clear(); buttonsDown.Clear();
+			foreach (KeyCode k in releaseNext) held.Remove(k);
 			releaseNext.Clear();
 		}
 	}
@@ -63,7 +57,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string persistentDataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Saved");
-		public static string loadedLevelName => Sim.currentScene;
 		// The scene loads at the end of the current frame.
 		public static void LoadLevel(string name) => Sim.pendingScene = name;
 		public static void OpenURL(string url) => Sim.openedUrls.Add(url);
@@ -100,8 +93,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) => Data[key] = value;
 		public static void SetString(string key, string value) => Data[key] = value;
 		public static bool HasKey(string key) => Data.ContainsKey(key);
-		public static void DeleteKey(string key) => Data.Remove(key);
-		public static void DeleteAll() => Data.Clear();
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -127,8 +118,7 @@ namespace UnityEngine
 		internal static TouchScreenKeyboard current;
 		public string text { get; set; }
 		public bool active { get; set; }
-		public bool done { get; internal set; }
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false)
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType)
 		{
 			if (current != null) current.active = false;
 			return current = new TouchScreenKeyboard { text = text, active = true };
@@ -138,18 +128,13 @@ namespace UnityEngine
 	// Done at once. A form goes to the game's UploadService stand-in; nothing goes out on the network.
 	public class WWW
 	{
-		public string url { get; }
-		public bool isDone => true;
-		public WWW(string url, WWWForm form) { this.url = url; UploadService.Receive(url, form); }
+		public WWW(string url, WWWForm form) { UploadService.Receive(form); }
 	}
 
 	public class WWWForm
 	{
-		public readonly Dictionary<string, string> fields = new Dictionary<string, string>();
-		// Read by UploadService: each binary field with its bytes, file name and MIME type.
-		public readonly List<(string field, byte[] data, string fileName, string mime)> binaryData = new List<(string, byte[], string, string)>();
-		public void AddField(string fieldName, string value) => fields[fieldName] = value;
-		public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString(CultureInfo.InvariantCulture));
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) => binaryData.Add((fieldName, contents, fileName, mimeType));
+		// Read by UploadService: each binary field's bytes and file name.
+		public readonly List<(byte[] data, string fileName)> binaryData = new List<(byte[], string)>();
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) => binaryData.Add((contents, fileName));
 	}
 }

@@ -15,9 +15,6 @@ namespace UnityEngine
 		public Type m_Type0;
 		public RequireComponent(Type t) { m_Type0 = t; }
 	}
-	public class SerializeField : Attribute { }
-	public class HideInInspector : Attribute { }
-	public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 
 	public class Object
 	{
@@ -37,18 +34,9 @@ namespace UnityEngine
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => $"{name} ({GetType().Name})";
 
-		public static Object Instantiate(Object original) => Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
-
-		static Object Clone(Object original, Vector3? pos, Quaternion? rot)
+		public static Object Instantiate(Object original)
 		{
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-			if (src == null)
-			{
-				Object copy = (Object)original.MemberwiseClone();
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
 			var map = new Dictionary<Object, Object>();
 			Sim.building++;
 			GameObject root;
@@ -57,8 +45,8 @@ namespace UnityEngine
 			foreach (var pair in map)
 				if (pair.Value is Component c && !(c is Transform)) Remap(c, map);
 			root.name = src.name + "(Clone)";
-			root.transform.position = pos ?? src.transform.position;
-			root.transform.rotation = rot ?? src.transform.rotation;
+			root.transform.position = src.transform.position;
+			root.transform.rotation = src.transform.rotation;
 			foreach (var o in map.Values)
 				if (o is GameObject g) { g.inScene = true; Sim.objects.Add(g); }
 			if (root.activeSelf) GameObject.Activate(root);
@@ -110,10 +98,9 @@ namespace UnityEngine
 				}
 		}
 
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t)
+		public static void Destroy(Object obj)
 		{
-			if (obj) Sim.destroyQueue.Add((obj, Time.time + t));
+			if (obj) Sim.destroyQueue.Add(obj);
 		}
 		public static void DestroyImmediate(Object obj)
 		{
@@ -159,14 +146,12 @@ namespace UnityEngine
 		public bool isStatic;
 		public Transform transform { get; internal set; }
 
-		public GameObject() : this("New Game Object") { }
-		public GameObject(string name, params Type[] types)
+		public GameObject(string name)
 		{
 			this.name = name;
 			transform = new Transform { gameObject = this };
 			components.Add(transform);
 			if (Sim.building == 0) { inScene = true; Sim.objects.Add(this); }
-			foreach (Type t in types) AddComponent(t);
 		}
 
 		public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -264,7 +249,7 @@ namespace UnityEngine
 		static Component[] Typed(IEnumerable<Component> items, Type type)
 		{
 			Component[] list = items.ToArray();
-			var a = (Component[])Array.CreateInstance(type.IsSubclassOf(typeof(Component)) || type == typeof(Component) ? type : typeof(Component), list.Length);
+			var a = (Component[])Array.CreateInstance(type, list.Length);
 			list.CopyTo(a, 0);
 			return a;
 		}
@@ -273,8 +258,6 @@ namespace UnityEngine
 			.Where(t => all || t.gameObject.activeSelf).SelectMany(t => t.gameObject.Tree(all)));
 
 		public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
@@ -298,17 +281,10 @@ namespace UnityEngine
 		internal virtual void OnCloned() { }
 		public Transform transform => gameObject.transform;
 		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
-		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => gameObject.GetComponentsInChildren(type, includeInactive);
 		public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
 	}
 
 	public class Behaviour : Component
@@ -402,8 +378,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) => Console.Error.WriteLine(message);
-		public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 		public static void LogException(Exception e) => Console.Error.WriteLine(e);
 	}

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Impulse }
 
 	[Flags]
 	public enum RigidbodyConstraints
@@ -18,22 +18,12 @@ namespace UnityEngine
 	public class PhysicMaterial : Object
 	{
 		public float bounciness;
-		public PhysicMaterial() : this("") { }
 		public PhysicMaterial(string name) { this.name = name; }
-	}
-
-	public struct ContactPoint
-	{
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
 	}
 
 	public class Collision
 	{
-		public GameObject gameObject => collider.gameObject;
 		public Collider collider { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
-		public ContactPoint[] contacts { get; internal set; }
 	}
 
 	public struct RaycastHit
@@ -41,7 +31,6 @@ namespace UnityEngine
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider { get; internal set; }
-		public Transform transform => collider?.transform;
 	}
 
 	public abstract class Collider : Component
@@ -49,7 +38,6 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 		public bool isTrigger;
 		public PhysicMaterial sharedMaterial;
-		public PhysicMaterial material { get => sharedMaterial; set => sharedMaterial = value; }
 		public Rigidbody attachedRigidbody
 		{
 			get { for (Transform t = transform; t != null; t = t.parent) if (t.GetComponent<Rigidbody>() is Rigidbody b) return b; return null; }
@@ -162,20 +150,15 @@ namespace UnityEngine
 		int still;
 		HashSet<Collider> touching = new HashSet<Collider>(), inside = new HashSet<Collider>();
 		public float mass = 1, drag, angularDrag = 0.05f;
-		public bool useGravity = true, isKinematic;
 		public RigidbodyConstraints constraints;
 
 		internal override void OnCloned() { touching = new HashSet<Collider>(); inside = new HashSet<Collider>(); }
 		public Vector3 velocity { get => v; set { v = value; if (value != Vector3.zero) WakeUp(); } }
 		public Vector3 angularVelocity { get => w; set { w = value; if (value != Vector3.zero) WakeUp(); } }
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			float k = mode == ForceMode.Force ? Time.fixedDeltaTime / mass : mode == ForceMode.Acceleration ? Time.fixedDeltaTime : mode == ForceMode.Impulse ? 1 / mass : 1;
-			velocity = v + force * k;
-		}
+		// An impulse: the velocity changes at once by force / mass.
+		public void AddForce(Vector3 force, ForceMode mode) => velocity = v + force / mass;
 		public void Sleep() { sleeping = true; v = w = Vector3.zero; }
 		public void WakeUp() { sleeping = false; still = 0; }
-		public bool IsSleeping() => sleeping;
 
 		Vector3 Free(Vector3 a, int firstBit)
 		{
@@ -186,7 +169,7 @@ namespace UnityEngine
 
 		internal void Integrate(float dt, List<Collider> cols, List<Action> events)
 		{
-			if (isKinematic || sleeping) return;
+			if (sleeping) return;
 			w = Free(w, 16);
 			SphereCollider s = GetComponent<SphereCollider>();
 			if (s == null || !s.enabled || (constraints & RigidbodyConstraints.FreezePosition) == RigidbodyConstraints.FreezePosition)
@@ -195,7 +178,7 @@ namespace UnityEngine
 				Turn(dt);
 				return;
 			}
-			if (useGravity) v += Physics.gravity * dt;
+			v += Physics.gravity * dt;
 			v = Free(v * Mathf.Clamp01(1 - drag * dt), 2);
 			float r = s.WorldRadius;
 			Vector3 p = s.WorldCenter, off = p - transform.position, ground = Vector3.zero;
@@ -212,10 +195,9 @@ namespace UnityEngine
 					if (c.isTrigger || s.isTrigger) { if (depth > Skin) nowInside.Add(c); continue; }
 					if (depth > Skin) p += Free(nrm * (depth - Skin), 2);
 					float vn = Vector3.Dot(v, nrm);
-					Vector3 rel = v, at = p - nrm * r;
 					if (vn < 0) v -= (1 + (-vn > Physics.bounceThreshold ? (Bounciness(s) + Bounciness(c)) / 2 : 0)) * vn * nrm;
 					if (nrm.y > 0.5f) ground = nrm;
-					if (nowTouching.Add(c) && !touching.Contains(c)) events.Add(() => Collide(s, c, rel, at, nrm));
+					if (nowTouching.Add(c) && !touching.Contains(c)) events.Add(() => Collide(s, c));
 				}
 			}
 			transform.position = p - off;
@@ -227,8 +209,7 @@ namespace UnityEngine
 			}
 			else w *= Mathf.Clamp01(1 - angularDrag * dt);
 			Turn(dt);
-			foreach (Collider c in nowInside) if (!inside.Contains(c)) events.Add(() => Trigger("OnTriggerEnter", s, c));
-			foreach (Collider c in inside) if (!nowInside.Contains(c) && c) events.Add(() => Trigger("OnTriggerExit", s, c));
+			foreach (Collider c in nowInside) if (!inside.Contains(c)) events.Add(() => Trigger(s, c));
 			touching = nowTouching; inside = nowInside;
 			if (v.sqrMagnitude + 0.4f * r * r * w.sqrMagnitude < 0.01f) { if (++still >= 10) Sleep(); }
 			else still = 0;
@@ -246,21 +227,21 @@ namespace UnityEngine
 			Rigidbody b = target.attachedRigidbody;
 			if (b != null && b.gameObject != target.gameObject) b.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 		}
-		static void Collide(Collider me, Collider other, Vector3 rel, Vector3 point, Vector3 normal)
+		static void Collide(Collider me, Collider other)
 		{
-			Send(me, "OnCollisionEnter", new Collision { collider = other, relativeVelocity = rel, contacts = new[] { new ContactPoint { point = point, normal = normal } } });
-			Send(other, "OnCollisionEnter", new Collision { collider = me, relativeVelocity = -rel, contacts = new[] { new ContactPoint { point = point, normal = -normal } } });
+			Send(me, "OnCollisionEnter", new Collision { collider = other });
+			Send(other, "OnCollisionEnter", new Collision { collider = me });
 		}
-		static void Trigger(string message, Collider me, Collider other)
+		static void Trigger(Collider me, Collider other)
 		{
-			Send(me, message, other);
-			Send(other, message, me);
+			Send(me, "OnTriggerEnter", other);
+			Send(other, "OnTriggerEnter", me);
 		}
 	}
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5, AllLayers = -1;
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		// Contacts slower than this do not bounce.
 		public static float bounceThreshold = 2f;
@@ -268,12 +249,6 @@ namespace UnityEngine
 		static List<Collider> Colliders(int layerMask) => Sim.objects.Where(g => g.Live && ((1 << g.layer) & layerMask) != 0)
 			.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).Select(c => { c.Cache(); return c; }).ToList();
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-			=> Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-			=> Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-			=> Raycast(ray, out _, maxDistance, layerMask);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			hitInfo = default;
@@ -303,11 +278,7 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "StaticObj", "DynamicObj", "SnapSocket" };
-		public int value { get; set; }
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(names, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] ?? "" : "";
 		public static int GetMask(params string[] layerNames)
 		{
 			int mask = 0;

@@ -13,8 +13,6 @@ namespace UnityEngine
 	{
 		Vector3[] verts = new Vector3[0];
 		int[] tris = new int[0];
-		public Vector3[] normals = new Vector3[0];
-		public Vector2[] uv = new Vector2[0];
 		public Bounds bounds;
 		public Mesh() { name = ""; }
 		public Vector3[] vertices { get => (Vector3[])verts.Clone(); set { verts = (Vector3[])value.Clone(); RecalculateBounds(); } }
@@ -45,9 +43,8 @@ namespace UnityEngine
 			set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; }
 		}
 		public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])value.Clone(); }
-		// Unlike Unity, material(s) give the shared materials themselves, not per-renderer copies.
+		// Unlike Unity, material gives the shared material itself, not a per-renderer copy.
 		public Material material { get => sharedMaterial; set => sharedMaterial = value; }
-		public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
 		public Bounds bounds
 		{
 			get
@@ -64,7 +61,6 @@ namespace UnityEngine
 		public Shader shader;
 		public Color color = Color.white;
 		public Material(Shader shader) { this.shader = shader; name = ""; }
-		public Material(Material source) { name = source.name; shader = source.shader; color = source.color; }
 	}
 
 	public class Shader : Object
@@ -88,7 +84,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public float fieldOfView = 60f, nearClipPlane = 0.3f;
 		public float aspect => (float)Screen.width / Screen.height;
 		public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 
@@ -125,7 +121,5 @@ namespace UnityEngine
 			if (o != null) cache[path] = o;
 			return o;
 		}
-		public static Object Load(string path, Type systemTypeInstance) { Object o = Load(path); return systemTypeInstance.IsInstanceOfType(o) ? o : null; }
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
 	}
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 		public const float FrameTime = 1f / 60f;
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<(Object obj, float time)> destroyQueue = new List<(Object, float)>();
+		internal static readonly List<Object> destroyQueue = new List<Object>();
 		internal static int building;
 		internal static bool loading;
 		internal static string pendingScene;
@@ -71,10 +71,10 @@ namespace UnityEngine
 				foreach (MonoBehaviour b in Behaviours(b => b.started)) if (b.live) Message(b, "Update");
 				foreach (Coroutine c in coroutines.ToArray()) c.Resume();
 				coroutines.RemoveAll(c => c.done);
-				foreach (var d in destroyQueue.Where(d => d.time <= Time.time).ToArray())
+				foreach (Object d in destroyQueue.ToArray())
 				{
 					destroyQueue.Remove(d);
-					Object.DestroyImmediate(d.obj);
+					Object.DestroyImmediate(d);
 				}
 				if (pendingScene != null) LoadScene(pendingScene);
 				Input.EndFrame();
@@ -88,30 +88,32 @@ namespace UnityEngine
 			objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); openedUrls.Clear(); errors.Clear();
 			pendingScene = null; currentScene = null;
 			Input.Clear();
-			Input.touchSupported = false; Input.mousePresent = true; Input.mousePosition = Vector3.zero; Input.touchCount = 0;
+			Input.touchSupported = false; Input.mousePresent = true; Input.touchCount = 0;
 			TouchScreenKeyboard.current = null;
 			Time.time = Time.deltaTime = Time.fixedTime = Time.realtimeSinceStartup = 0; Time.frameCount = 0; Time.timeScale = 1;
 		}
 
-		// Key down the next frame, released (key up) the frame after.
+		// Key down the next frame, released the frame after.
 		public static void PressKey(KeyCode k) { Input.held.Add(k); Input.down.Add(k); Input.releaseNext.Add(k); }
 		public static void HoldKey(KeyCode k, bool held)
 		{
 			Input.releaseNext.Remove(k);
-			if (held ? Input.held.Add(k) : Input.held.Remove(k)) (held ? Input.down : Input.up).Add(k);
+			if (!held) Input.held.Remove(k);
+			else if (Input.held.Add(k)) Input.down.Add(k);
 		}
 		public static void SetButton(string name, bool held)
 		{
-			if (held ? Input.buttons.Add(name) : Input.buttons.Remove(name)) (held ? Input.buttonsDown : Input.buttonsUp).Add(name);
+			if (!held) Input.buttons.Remove(name);
+			else if (Input.buttons.Add(name)) Input.buttonsDown.Add(name);
 		}
 		public static void SetAxis(string name, float value) => Input.axes[name] = value;
-		// Sets the open keyboard's text; submit also finishes it (done, no longer active).
+		// Sets the open keyboard's text; submit also closes it (no longer active).
 		public static void TypeText(string s, bool submit = false)
 		{
 			TouchScreenKeyboard k = TouchScreenKeyboard.current;
 			if (k == null || !k.active) return;
 			k.text = s;
-			if (submit) { k.done = true; k.active = false; }
+			if (submit) k.active = false;
 		}
 
 		public static GameObject[] FindAll() => objects.ToArray();

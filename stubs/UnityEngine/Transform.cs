@@ -17,7 +17,6 @@ namespace UnityEngine
 		internal override void OnCloned() { children = new List<Transform>(); parentT = null; }
 
 		public Transform parent { get => parentT; set => SetParent(value, true); }
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == (object)parentT) return;
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-		public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 		// Finds a child by name, or a descendant by a path such as "Level/Cup".
 		public Transform Find(string path)
@@ -79,7 +77,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 
-		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
 		public Vector3 forward => rotation * Vector3.forward;
 
@@ -87,12 +84,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
 		// The axis is in local space for Space.Self, in world space for Space.World.
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
 		{
