@@ -164,7 +164,7 @@ public static class Program
 
 	static float F(string s) => float.Parse(s, NumberStyles.Float, Inv);
 
-	static NavigationManager Nav() => Sim.FindAll().Select(g => g.GetComponent<NavigationManager>()).FirstOrDefault(n => n != null) ?? throw new InvalidOperationException("no NavigationManager in scene " + Sim.currentScene);
+	static NavigationManager Nav() => Object.FindObjectOfType(typeof(NavigationManager)) as NavigationManager ?? throw new InvalidOperationException("no NavigationManager in scene " + Sim.currentScene);
 
 	/// <summary>A scene object by name, inactive included; "a/b" names a child b of a.</summary>
 	static GameObject Obj(string path, bool required = true)

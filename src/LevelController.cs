@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SnapAndPlug;
 using UnityEngine;
 
 /// <summary>
@@ -35,20 +34,16 @@ public class LevelController : MonoBehaviour
 			EditorData data = GameManager.editorData;
 			foreach (EditorElementData element in data.Elements) {
 				Transform piece = (Instantiate(Resources.Load("ConstructionKit/" + element.Prefab)) as GameObject).transform;
-				piece.position = new Vector3(element.PosX, element.PosY, element.PosZ);
-				piece.eulerAngles = new Vector3(element.RotX, element.RotY, element.RotZ);
-				piece.localScale = new Vector3(element.ScaleX, element.ScaleY, element.ScaleZ);
-				// Sockets only serve the editor; the ball must not hit them.
-				foreach (SnapSocket socket in piece.GetComponentsInChildren<SnapSocket>()) {
-					socket.gameObject.SetActive(false);
-				}
+				// Initialize also hides the sockets: they only serve the editor; the ball must not hit them.
+				piece.GetComponent<SnapPieceController>().Initialize(element.Id, new Vector3(element.PosX, element.PosY, element.PosZ),
+					new Vector3(element.RotX, element.RotY, element.RotZ), new Vector3(element.ScaleX, element.ScaleY, element.ScaleZ));
 				if (piece.Find("StartPoint") != null) {
 					start = piece.Find("StartPoint");
 				}
 			}
 			replay.Begin(GameManager.currentEditorFileName, data.DisplayName, data.Par);
 		} else {
-			string prefabName = mode == GameMode.Premium ? "PremiumHole" + (GameManager.premiumHole + 1).ToString("D3") : GameManager.GetCurrentCourse().GetPrefabName();
+			string prefabName = mode == GameMode.Premium ? GameManager.premiumHoles[GameManager.premiumHole].id : GameManager.GetCurrentCourse().GetPrefabName();
 			hole = (Instantiate(Resources.Load("Holes/" + prefabName)) as GameObject).GetComponent<HoleController>();
 			start = hole.startPoint;
 			if (mode == GameMode.Premium) {

@@ -168,6 +168,7 @@ public class LevelTests : HostTest
 		File.WriteAllText(file, Regex.Replace(File.ReadAllText(file), "\"VelZ\":[^,]+", "\"VelZ\":0"));
 
 		Assert.Contains("labelHole: 1\nlabelPar: 2\nlabelStroke: 0", Run("click OnMenuClick", "open WindowFileBrowser false", "click OnPlayClicked", "show"));
+		Assert.Equal(("Level", GameMode.Replay), (Sim.currentScene, GameManager.gameMode));
 		Assert.Contains("labelStroke: 1", Run("frames 600", "show"));
 		Assert.Equal(wall.PosZ, BallAt.z, 1);
 		Assert.Contains("labelScores0: 2(<color=#ffffffff>E</color>)", Run("frames 300", "show"));

@@ -67,18 +67,6 @@ public class MenuTests : HostTest
 	}
 
 	[Fact]
-	public void FileBrowserPlaysAReplayBackToTheCup()
-	{
-		var stroke = new StrokeData { StartTime = 0.7f, PosY = 0.1f, PosZ = -8, ForceZ = 16.4f, Collisions = new() };
-		FileManager.SaveToFile("ReplayData", "Replay_a.json", FileManager.SerializeReplayData(new ReplayData {
-			ReplayVersion = "1.0", PrefabName = "Course01Hole01", DisplayName = "", Par = 2, EndTime = 4, Strokes = new() { stroke } }));
-
-		Run("open WindowFileBrowser false", "click OnPlayClicked");
-		Assert.Equal(("Level", GameMode.Replay), (Sim.currentScene, GameManager.gameMode));
-		Assert.Contains("window: WindowScoreboard", Run("frames 600", "show"));
-	}
-
-	[Fact]
 	public void PremiumHolesStepSwapThePreviewAndStartOnlyUnlockedOnes()
 	{
 		var asked = new List<string>();
