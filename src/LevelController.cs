@@ -37,8 +37,9 @@ public class LevelController : MonoBehaviour
 				// Initialize also hides the sockets: they only serve the editor; the ball must not hit them.
 				piece.GetComponent<SnapPieceController>().Initialize(element.Id, new Vector3(element.PosX, element.PosY, element.PosZ),
 					new Vector3(element.RotX, element.RotY, element.RotZ), new Vector3(element.ScaleX, element.ScaleY, element.ScaleZ));
-				if (piece.Find("StartPoint") != null) {
-					start = piece.Find("StartPoint");
+				Transform startPoint = piece.Find("StartPoint");
+				if (startPoint != null) {
+					start = startPoint;
 				}
 			}
 			replay.Begin(GameManager.currentEditorFileName, data.DisplayName, data.Par);
