@@ -50,7 +50,7 @@ public static class Program
 		string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		if (a.Length == 0) return "";
 		string output;
-		int errors = Sim.errors.Count;
+		int errors = Sim.errors.Count, opened = Sim.openedUrls.Count;
 		try {
 			output = Run(a, line.Substring(a[0].Length).Trim());
 			if (output == null) return "unknown command: " + a[0];
@@ -66,6 +66,8 @@ public static class Program
 		}
 		// Exceptions the engine caught in the game's messages, one line each.
 		foreach (Exception e in Sim.errors.Skip(errors)) output = (output + "\n" + Error(e)).Trim();
+		// Pages the game opened (Application.OpenURL), one line each.
+		foreach (string url in Sim.openedUrls.Skip(opened)) output = (output + "\nopened: " + url).Trim();
 		return output;
 	}
 
@@ -79,6 +81,8 @@ public static class Program
 	{
 		string arg = a.Length > 1 ? a[1] : null;
 		Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f), d = Vec2(a);
+		// Purchases go through the billing stand-in only, which answers unpaid: the host can't complete one.
+		if ((a[0] == "set" || a[0] == "call") && Regex.IsMatch(arg ?? "", @"^IAPManager\.|Purchased$")) return "error: a purchase can't be completed from the host";
 		switch (a[0]) {
 		case "open":
 			NavigationManager nav = Nav();
@@ -88,8 +92,9 @@ public static class Program
 		case "click":
 			GameObject go = a.Length > 2 ? Obj(rest.Substring(arg.Length).Trim()) : Nav().GetCurrentWindow() ?? throw new InvalidOperationException("no window open");
 			if (!go.activeInHierarchy) return "error: " + go.name + " is inactive";
-			// The handler's button ("button" + its name without On and Click/Clicked) can't be pressed while disabled or hidden.
-			string bname = "button" + Regex.Replace(arg, "^On|Click(ed)?$", "");
+			// The handler's button ("button" + its name without On, Category, Save before Replay and Click/Clicked/Selected)
+			// can't be pressed while disabled or hidden.
+			string bname = "button" + Regex.Replace(arg, "^On(Category|Save(?=Replay))?|(Click(ed)?|Selected)$", "");
 			Transform bt = go.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name.Equals(bname, StringComparison.OrdinalIgnoreCase));
 			if (bt != null && !bt.gameObject.activeInHierarchy) return "error: " + bt.name + " is hidden";
 			if (bt != null && (bt.GetComponent<UIButton>()?.isEnabled == false || bt.GetComponent<Button>()?.interactable == false)) return "error: " + bt.name + " is disabled";

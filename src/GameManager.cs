@@ -60,13 +60,10 @@ public static class GameManager
 	static void SetPurchased(string productId, bool purchased)
 	{
 		if (productId == "DurableRemoveAds") {
-			StorageManager.SetProductRemoveAdsPurchased(purchased);
+			productRemoveAdsPurchased = purchased;
 		} else if (productId == "DurablePremiumHoles") {
-			StorageManager.SetProductPremiumHolesPurchased(purchased);
-		} else {
-			return;
+			productPremiumHolesPurchased = purchased;
 		}
-		StorageManager.Save();
 	}
 
 	static Course[] CreateCourses(string[] names, string[] pars)

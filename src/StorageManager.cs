@@ -14,8 +14,6 @@ public static class StorageManager
 		GameManager.hole = PlayerPrefs.GetInt("Hole", 0);
 		GameManager.controlSensitivity = PlayerPrefs.GetFloat("ControlSensitivity", GameManager.controlSensitivity);
 		GameManager.controlLeftHanded = PlayerPrefs.GetInt("ControlLeftHanded", 0) == 1;
-		GameManager.productRemoveAdsPurchased = PlayerPrefs.GetInt("ProductRemoveAdsPurchased", 0) == 1;
-		GameManager.productPremiumHolesPurchased = PlayerPrefs.GetInt("ProductPremiumHolesPurchased", 0) == 1;
 		SoundManager.SetVolumeSFX(PlayerPrefs.GetFloat("SfxVolume", SoundManager.GetVolumeSFX()));
 		SoundManager.SetVolumeMusic(PlayerPrefs.GetFloat("MusicVolume", SoundManager.GetVolumeMusic()));
 		QualitySettings.SetQualityLevel(PlayerPrefs.GetInt("QualityLevel", QualitySettings.GetQualityLevel()));
@@ -104,18 +102,6 @@ public static class StorageManager
 	{
 		PlayerPrefs.SetString("Language", language);
 		SetLanguage(language);
-	}
-
-	public static void SetProductRemoveAdsPurchased(bool purchased)
-	{
-		PlayerPrefs.SetInt("ProductRemoveAdsPurchased", purchased ? 1 : 0);
-		GameManager.productRemoveAdsPurchased = purchased;
-	}
-
-	public static void SetProductPremiumHolesPurchased(bool purchased)
-	{
-		PlayerPrefs.SetInt("ProductPremiumHolesPurchased", purchased ? 1 : 0);
-		GameManager.productPremiumHolesPurchased = purchased;
 	}
 
 	static void SetLanguage(string language)

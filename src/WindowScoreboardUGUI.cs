@@ -51,7 +51,7 @@ public class WindowScoreboardUGUI : NavigationElement {
 		bool showNextHoleButton = (GameManager.gameMode == GameMode.Tournament || GameManager.gameMode == GameMode.Practice ||
 			GameManager.gameMode == GameMode.Replay || GameManager.gameMode == GameMode.Versus) && currentCourse.HasNextHole() ||
 			GameManager.gameMode == GameMode.Premium && GameManager.premiumHole <
-			GameManager.premiumHoles.Length - 1 && GameManager.premiumHoles[GameManager.premiumHole + 1].unlocked;
+			GameManager.premiumHoles.Length - 1 && (GameManager.premiumHoles[GameManager.premiumHole + 1].unlocked || GameManager.productPremiumHolesPurchased);
         
 		// In Premium mode only the next premium hole counts; other modes accept the next hole or
 		// the next course.
@@ -100,7 +100,7 @@ public class WindowScoreboardUGUI : NavigationElement {
 			for (int j = 0; j < GameManager.numberOfPlayers; ++j) {
 				Text label = labelStrokes[j * holes + i];
 				if (showHole) {
-					int strokes = GameManager.players[j].Strokes[i];
+					int strokes = GameManager.players[j].Strokes[GameManager.gameMode == GameMode.Editor || GameManager.gameMode == GameMode.Premium ? GameManager.hole : i];
 					// Zero strokes means the hole is unplayed and shows blank.
 					label.text = strokes > 0 ? strokes.ToString() : string.Empty;
 

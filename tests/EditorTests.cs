@@ -149,6 +149,7 @@ public class EditorTests : HostTest
 		Assert.Contains("buttonPrev: disabled", start);
 		string spawned = Run("click OnClick editorObjects0", "show");
 		Assert.Contains("buttonStart: disabled", spawned);
+		Assert.Contains("error: buttonStart is disabled", Run("click OnCategoryStartSelected"));
 		Assert.Contains("checkboxGround: checked", spawned);
 		Assert.Contains("StartGrassArc: active", Show("StartGrassArc"));
 	}

@@ -134,6 +134,24 @@ public class LevelTests : HostTest
 	}
 
 	[Fact]
+	public void PremiumScoreboardShowsThisHolesStrokesAndAPackOwnerGoesOn()
+	{
+		// A returning player's tournament progress is past hole 1.
+		GameManager.hole = 1;
+		GameManager.players[0].Strokes[0] = 3;
+		string board = Run("set GameManager.gameMode Premium", "open WindowPremiumHoles", "click OnStartClick", "hold Jump 15", "frames 300", "hold Jump 28", "frames 300", "show");
+		Assert.Contains("labelScores0: 2(<color=#00ff00ff>-1</color>)\nlabelStrokes0: 2\n", board);
+		Assert.Contains("error: buttonReplay is disabled", Run("click OnSaveReplayClick"));
+
+		IAPManager.CompletePurchase("DurablePremiumHoles");
+		string owned = Run("click OnRestartClick", "hold Jump 44", "frames 300", "show");
+		string next = Run("click OnNextClick", "show");
+		IAPManager.RevokePurchase("DurablePremiumHoles");
+		Assert.Contains("buttonNext: enabled", owned);
+		Assert.Contains("labelCourse: Premium 002", next);
+	}
+
+	[Fact]
 	public void TheLastHoleAdvancesTheCourseAndTheLastCourseStartsOver()
 	{
 		GameManager.hole = 8;

@@ -74,6 +74,11 @@ public class MenuTests : HostTest
 		string second = Run("open WindowPremiumHoles", "click OnNextHole", "show", "show PremiumHole002");
 		string last = Run("set sliderHole.sliderValue 1", "show", "show PremiumHole010", "click OnStartClick", "click OnUnlockAllClick", "show");
 		IAPManager.OnPurchaseFailed -= asked.Add;
+		// Neither a typed command nor a line in the stored settings completes the purchase.
+		Assert.Contains("error: a purchase can't be completed from the host", Run("call IAPManager.CompletePurchase DurablePremiumHoles", "set GameManager.productPremiumHolesPurchased true"));
+		PlayerPrefs.SetInt("ProductPremiumHolesPurchased", 1);
+		PlayerPrefs.Save();
+		Assert.Contains("buttonUnlockAll: enabled", Restart("open WindowPremiumHoles", "show"));
 
 		Assert.Contains("panelLock: active", second);
 		Assert.Contains("PremiumHole002: active", second);
@@ -154,8 +159,8 @@ public class MenuTests : HostTest
 		Assert.Contains("Rated\t1", File.ReadAllText(Path.Combine(Dir, "PlayerPrefs.txt")));
 
 		StorageManager.SetRated(false);
-		Run("open WindowRateAndReview", "click OnRateClick");
-		Assert.Equal((true, "market://details?id=com.example.minigolf"), (GameManager.rated, Sim.openedUrls.Single()));
+		Assert.Contains("opened: market://details?id=com.example.minigolf", Run("open WindowRateAndReview", "click OnRateClick"));
+		Assert.True(GameManager.rated);
 	}
 
 	[Fact]

@@ -22,6 +22,7 @@ public abstract class HostTest : IDisposable
 		GameManager.viewMode = ViewMode.FirstPerson;
 		GameManager.numberOfPlayers = 1;
 		GameManager.controlSensitivity = 0.5f;
+		GameManager.productRemoveAdsPurchased = GameManager.productPremiumHolesPurchased = false;
 		GA.API.Design.events.Clear();
 		SoundManager.playedClips.Clear();
 		Program.Setup();
