@@ -64,7 +64,7 @@ public static class Program
 		} catch (Exception e) {
 			output = (output + "\n" + Error(e)).Trim();
 		}
-		// Exceptions the engine caught in the game's messages, one line each.
+		// Exceptions the engine caught in the game's messages or the game logged, one line each.
 		foreach (Exception e in Sim.errors.Skip(errors)) output = (output + "\n" + Error(e)).Trim();
 		// Pages the game opened (Application.OpenURL), one line each.
 		foreach (string url in Sim.openedUrls.Skip(opened)) output = (output + "\nopened: " + url).Trim();

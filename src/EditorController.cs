@@ -764,7 +764,9 @@ public class EditorController : MonoBehaviour
 		{
 			string dataString = FileManager.SerializeEditorData (GameManager.editorData);
 			FileManager.SaveToFile ("EditorData", GameManager.currentEditorFileName, dataString);
-		} catch (Exception) {
+		} catch (Exception e) {
+			// A failed write (a full disk, no rights) is reported; the play-test goes on from memory.
+			Debug.LogException (e);
 		}
 	}
 

@@ -56,6 +56,7 @@ public class WindowEditorMenu : NavigationElement
 	{
 		// An empty file name marks a hole that has not been saved yet.
 		GameManager.currentEditorFileName = string.Empty;
+		GameManager.editorData = null;
 		GameManager.LoadEditor();
 	}
 	

@@ -268,7 +268,7 @@ public class WindowScoreboardUGUI : NavigationElement {
     private void Update() {
         // The Jump button works like Next whenever Next is enabled.
         if (buttonNext.interactable && Input.GetButtonDown("Jump")) {
-            GameManager.LoadLevel(false);
+            GameManager.LoadLevel(GameManager.gameMode == GameMode.Premium);
         }
     }
 

@@ -168,6 +168,15 @@ public class EditorTests : HostTest
 	}
 
 	[Fact]
+	public void SaveThatCantBeWrittenIsReportedAndThePlayTestGoesOn()
+	{
+		string data = Directory.CreateDirectory(UnityEngine.Application.persistentDataPath).FullName;
+		File.WriteAllText(Path.Combine(data, "EditorData"), "");
+		Assert.Contains("error: IOException", New("key P", "click OnSaveClicked"));
+		Assert.Contains("scene: Level", Run("click OnPlayClicked", "show"));
+	}
+
+	[Fact]
 	public void EditorMenuSavesSendsPlaysStartsNewAndLeaves()
 	{
 		Assert.Contains("window: WindowEditorMenu", New("key P", "show"));

@@ -379,6 +379,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
-		public static void LogException(Exception e) => Console.Error.WriteLine(e);
+		public static void LogException(Exception e) { Sim.errors.Add(e); Console.Error.WriteLine(e); }
 	}
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
 
 		public static string currentScene { get; private set; }
 		public static readonly List<string> openedUrls = new List<string>();
-		// Exceptions thrown inside engine messages and coroutines; they are logged and the frame goes on, as in Unity.
+		// Exceptions thrown inside engine messages and coroutines, and those the game logs; the frame goes on, as in Unity.
 		public static readonly List<Exception> errors = new List<Exception>();
 		public static Func<string, Object> prefabProvider { get => provider; set { provider = value; Resources.cache.Clear(); } }
 
@@ -139,6 +139,6 @@ namespace UnityEngine
 			catch (TargetInvocationException e) { Report(e.InnerException); }
 			return true;
 		}
-		internal static void Report(Exception e) { errors.Add(e); Debug.LogException(e); }
+		internal static void Report(Exception e) => Debug.LogException(e);
 	}
 }
