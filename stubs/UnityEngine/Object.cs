@@ -362,7 +362,7 @@ namespace UnityEngine
 				IEnumerator e = stack.Peek();
 				bool more;
 				try { more = e.MoveNext(); }
-				catch (Exception ex) { Sim.Report(ex); done = true; return; }
+				catch (Exception ex) { Debug.LogException(ex); done = true; return; }
 				if (!more) { stack.Pop(); continue; }
 				switch (e.Current)
 				{

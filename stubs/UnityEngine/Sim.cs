@@ -136,9 +136,8 @@ namespace UnityEngine
 			}
 			if (m == null) return false;
 			try { m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-			catch (TargetInvocationException e) { Report(e.InnerException); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 			return true;
 		}
-		internal static void Report(Exception e) => Debug.LogException(e);
 	}
 }
