@@ -62,9 +62,9 @@ public class EditorController : MonoBehaviour
 
 	private int layerMaskWater;
 	private int layerMaskObjects;
-	private int layerMaskStaticObj;
-	private int layerMaskDynamicObj;
-	private int layerMaskSnapSocket;
+	private int layerStaticObj;
+	private int layerDynamicObj;
+	private int layerSnapSocket;
 
 	private float fingerDistance;
 	private float currentPinchIn;
@@ -131,9 +131,9 @@ public class EditorController : MonoBehaviour
 		layerMaskObjects = LayerMask.GetMask ("StaticObj", "DynamicObj");
 		// NameToLayer gives layer indices for comparing with GameObject.layer, not bit masks for
 		// raycasts.
-		layerMaskStaticObj = LayerMask.NameToLayer("StaticObj");
-		layerMaskDynamicObj = LayerMask.NameToLayer("DynamicObj");
-		layerMaskSnapSocket = LayerMask.NameToLayer ("SnapSocket");
+		layerStaticObj = LayerMask.NameToLayer("StaticObj");
+		layerDynamicObj = LayerMask.NameToLayer("DynamicObj");
+		layerSnapSocket = LayerMask.NameToLayer ("SnapSocket");
 
 		GameManager.gameState = GameState.Playing;
 
@@ -325,7 +325,7 @@ public class EditorController : MonoBehaviour
 			// instead.
 			if (selectedEditorTool != EditorTool.Camera && selectedEditorTool != EditorTool.Connect) {
 
-				if (gesture.pickObject.layer == layerMaskStaticObj || gesture.pickObject.layer == layerMaskDynamicObj) {
+				if (gesture.pickObject.layer == layerStaticObj || gesture.pickObject.layer == layerDynamicObj) {
 					
 					Transform pickedPieceTransform = null;
 
@@ -366,7 +366,7 @@ public class EditorController : MonoBehaviour
 
 			}
 
-			if (selectedEditorTool == EditorTool.Connect && gesture.pickObject.layer == layerMaskSnapSocket) {
+			if (selectedEditorTool == EditorTool.Connect && gesture.pickObject.layer == layerSnapSocket) {
 
 				SnapSocket pickedSocket = gesture.pickObject.GetComponent<SnapSocket> ();
 
