@@ -145,13 +145,13 @@ public class WindowScoreboardUGUI : NavigationElement {
 				break;
 			}
 
-			string sign;
+			string scoreColor;
 			if (score == 0) {
-				sign = "#ffffffff";
+				scoreColor = "#ffffffff";
 			} else if (score < 0) {
-				sign = "#00ff00ff";
+				scoreColor = "#00ff00ff";
 			} else {
-				sign = "#ff0000ff";
+				scoreColor = "#ff0000ff";
 			}
             
 			// An even score shows as "E"; positive scores get a "+" sign.
@@ -164,7 +164,7 @@ public class WindowScoreboardUGUI : NavigationElement {
 				strokes = player.GetTotalStrokes();
 			}
             
-			labelScores[i].text = string.Format("{0}(<color={1}>{2}</color>)", strokes, sign, scoreText);
+			labelScores[i].text = string.Format("{0}(<color={1}>{2}</color>)", strokes, scoreColor, scoreText);
 
 			if (GameManager.gameMode == GameMode.Versus) {
 				UISprite[] sprites = playerPanels[i].GetComponentsInChildren<UISprite>();
@@ -203,8 +203,8 @@ public class WindowScoreboardUGUI : NavigationElement {
 
 			// Only -4 through +3 have names; other scores show just the number.
 			if (currentScore >= -4 && currentScore <= 3) {
-				string holeName = scoreTitles[currentScore + 4];
-				labelScoreTitle.text = string.Format("{0} ({1})", holeName, scoreText);
+				string scoreTitle = scoreTitles[currentScore + 4];
+				labelScoreTitle.text = string.Format("{0} ({1})", scoreTitle, scoreText);
 			} else { 
 				labelScoreTitle.text = string.Format("{0}", scoreText);
 			}
