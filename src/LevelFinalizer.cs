@@ -28,7 +28,7 @@ public class LevelFinalizer : MonoBehaviour {
 	private Hashtable GenerateMaterialToMeshMap(GameObject level) {
 		level.isStatic = false;
 		MeshFilter[] filters = (MeshFilter[]) level.GetComponentsInChildren(typeof(MeshFilter));
-		Matrix4x4 root2lv = level.transform.worldToLocalMatrix;
+		Matrix4x4 worldToLevel = level.transform.worldToLocalMatrix;
 		Hashtable materialToMesh = new Hashtable();
 		for(int i=0;i<filters.Length;++i) {
 			MeshFilter filter = filters[i];
@@ -38,7 +38,7 @@ public class LevelFinalizer : MonoBehaviour {
 			if(curRenderer != null && curRenderer.enabled && instance.mesh != null) {
 				// Bakes each filter into the level root's space, so the combined children, placed
 				// at identity under the entry, line up.
-				instance.transform = root2lv * filter.transform.localToWorldMatrix;
+				instance.transform = worldToLevel * filter.transform.localToWorldMatrix;
 				
 				Material[] materials = curRenderer.sharedMaterials;
 				for(int m=0;m<materials.Length;++m) {

@@ -64,12 +64,12 @@ public class WindowEditorConfig : NavigationElement
 	
 	private void OnEnable()
 	{
-		sliderPar.onValueChange += OnSliderCourseChanged;
+		sliderPar.onValueChange += OnSliderParChanged;
 	}
 	
 	private void OnDisable()
 	{
-		sliderPar.onValueChange -= OnSliderCourseChanged;
+		sliderPar.onValueChange -= OnSliderParChanged;
 	}
 
 	private void OnBackClicked()
@@ -101,7 +101,7 @@ public class WindowEditorConfig : NavigationElement
 		UpdatePar(true);
 	}
 
-	private void OnSliderCourseChanged(float value)
+	private void OnSliderParChanged(float value)
 	{
 		// Converts the slider to an index: 0.444 * 9 rounds to 4.
 		editorController.holePar = Mathf.RoundToInt(sliderPar.sliderValue * (sliderPar.numberOfSteps - 1f));

@@ -72,10 +72,10 @@ public class WindowEditorObjects : NavigationElement
 				// Spawned with rotation zero and scale one at a free spot, with a new id.
 				snapPiece.Initialize(editorController.GetNewId(), spawnPosition, Vector3.zero, Vector3.one);
 				
-				EditorObjectCategory obje = editorController.GetSelectedEditorObjectCategory();
+				EditorObjectCategory category = editorController.GetSelectedEditorObjectCategory();
 				// Start and hole can be placed only once, so after placing one the list moves to
 				// Ground and its buttons turn off.
-				if (obje == EditorObjectCategory.Start || obje == EditorObjectCategory.Hole)
+				if (category == EditorObjectCategory.Start || category == EditorObjectCategory.Hole)
 				{
 					checkboxGround.isChecked = true;
 					OnCategoryGroundSelected();

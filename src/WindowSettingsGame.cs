@@ -99,7 +99,7 @@ public class WindowSettingsGame : NavigationElement {
         return currentQualityLevel > 0;
     }
 
-    private bool HasNextQality() {
+    private bool HasNextQuality() {
         return currentQualityLevel < QualitySettings.names.Length - 1;
     }
 
@@ -120,7 +120,7 @@ public class WindowSettingsGame : NavigationElement {
         string qualityKey = QualitySettings.names[currentQualityLevel];
         labelQuality.text = Localization.instance.Get(string.Format("SettingsQuality{0}", qualityKey));
         buttonPrevQuality.isEnabled = HasPrevQuality();
-        buttonNextQuality.isEnabled = HasNextQality();
+        buttonNextQuality.isEnabled = HasNextQuality();
     }
 
     private void UpdateLanguage(bool uiOnly) {
